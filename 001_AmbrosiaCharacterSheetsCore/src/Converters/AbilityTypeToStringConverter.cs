@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using AmbrosiaCharacterSheets.Core.Helpers;
-using AmbrosiaCharacterSheets.Core.Models.CharacterSheet.AbilityScore;
+using static AmbrosiaCharacterSheets.Core.Models.CharacterSheet.AbilityScore;
 using MvvmCross.Platform.Converters;
 
 namespace AmbrosiaCharacterSheets.Core.Converters

@@ -5,8 +5,7 @@ using System.Linq;
 using AmbrosiaCharacterSheets.Core.ViewModels;
 using AmbrosiaCharacterSheets.Core.Helpers;
 using SQLite;
-using AmbrosiaCharacterSheets.Core.Models.Weapons;
-using AmbrosiaCharacterSheets.Core.Models.Magic;
+using static AmbrosiaCharacterSheets.Core.Models.Magic;
 using AmbrosiaCharacterSheets.Core.Models;
 
 namespace AmbrosiaCharacterSheets.Core.Models

@@ -221,7 +221,7 @@ namespace AmbrosiaCharacterSheets.Core.Models
                         RaisePropertyChanged(() => ItemAttack);
                         RaisePropertyChanged(() => ItemDamage);
                     };
-                RaisePropertyChanged(()=> Parent);
+                RaisePropertyChanged("Parent");
                 RaisePropertyChanged(() => ItemAttack);
             }
         }

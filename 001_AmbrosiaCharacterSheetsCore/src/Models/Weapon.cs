@@ -10,7 +10,8 @@ namespace AmbrosiaCharacterSheets.Core.Models
             /// <summary>
             /// Bit values, so a weapon can list several damage types at once.
             /// </summary>
-            Unknown, Slashing = 1 << 0, Bashing = 1 << 1, Stabbing = 1 << 2, Ranged = 1 << 3
+            Unknown, Slashing = 1 << 0, Bashing = 1 << 1, Stabbing = 1 << 2, Ranged = 1 << 3,
+            BashingAndStabbing = Bashing | Stabbing
         }
 
         private WeaponType _type;

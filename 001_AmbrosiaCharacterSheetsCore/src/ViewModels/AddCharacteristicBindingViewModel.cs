@@ -1,6 +1,6 @@
 using AmbrosiaCharacterSheets.Core.Helpers;
 using AmbrosiaCharacterSheets.Core.Models;
-using AmbrosiaCharacterSheets.Core.Models.CharacterSheet.AbilityScore;
+using static AmbrosiaCharacterSheets.Core.Models.CharacterSheet.AbilityScore;
 using AmbrosiaCharacterSheets.Core.Services.DataStore;
 using AmbrosiaCharacterSheets.Core.Services.Working;
 using MvvmCross.Core.ViewModels;
@@ -40,10 +40,10 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels
 
         private AbilityScoreType _abilityScoreType;
         /// <summary>
-        /// AbilityScoreType.None is the marker for flaws and traumas; any other value means skills
+        /// AbilityScoreType.Unknown is the marker for flaws and traumas; any other value means skills
         /// and talents.
         /// </summary>
-        public bool IsSkillOrTalent { get { return _abilityScoreType != AbilityScoreType.None; } }
+        public bool IsSkillOrTalent { get { return _abilityScoreType != AbilityScoreType.Unknown; } }
 
         public bool IsCharacteristicSelected { get { return SelectedCharacteristic != null; } }
 
@@ -108,7 +108,7 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels
                             )
                         ) &&
                         c.Effects.Count(ef => 
-                            ef.RequiresRace != Descent.RaceType.None && 
+                            ef.RequiresRace != Descent.RaceType.Unknown && 
                             (ef.RequiresRace & _workingCharacterSheetService.CurrentCharacterSheet.Descent.Race) 
                             != _workingCharacterSheetService.CurrentCharacterSheet.Descent.Race) == 0 &&
                         (previousCharacteristics == null || c.Stacks || !previousCharacteristics.Contains(c.Id)))
@@ -130,7 +130,7 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels
                             (c.Type == Characteristic.CharacteristicType.Trauma && includeTraumas)
                         ) &&
                         c.Effects.Count(ef => 
-                            ef.RequiresRace != Descent.RaceType.None && 
+                            ef.RequiresRace != Descent.RaceType.Unknown && 
                             (ef.RequiresRace & _workingCharacterSheetService.CurrentCharacterSheet.Descent.Race) 
                             != _workingCharacterSheetService.CurrentCharacterSheet.Descent.Race) == 0 &&
                         (previousCharacteristics == null || c.Stacks || !previousCharacteristics.Contains(c.Id)))

@@ -1,4 +1,4 @@
-using AmbrosiaCharacterSheets.Core.Models.CharacterSheet.AbilityScore;
+using static AmbrosiaCharacterSheets.Core.Models.CharacterSheet;
 using AmbrosiaCharacterSheets.Core.Services.Working;
 using MvvmCross.Core.ViewModels;
 using System.Linq;

@@ -79,7 +79,7 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels
                 _isNewBinding = true;
                 foreach (MagicSchoolType type in Enum.GetValues(typeof(MagicSchoolType)))
                 {
-                    if (type != MagicSchoolType.None)
+                    if (type != MagicSchoolType.Unknown)
                     {
                         MagicTypeValue typeVal = new MagicTypeValue
                         {

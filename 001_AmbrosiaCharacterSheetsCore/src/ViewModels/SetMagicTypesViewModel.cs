@@ -29,12 +29,12 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels
         public void Init()
         {
             _magicTypes = new List<MagicTypeValue>();
-            // Each non-None school becomes one checkbox row whose initial state tests its bit in
+            // Each school but Unknown becomes one checkbox row whose initial state tests its bit in
             // the character's MagicTypeUsed flags. For example, with MagicTypeUsed of 5, the
             // schools with values 1 and 4 start checked.
             foreach(MagicSchoolType val in Enum.GetValues(typeof(MagicSchoolType)))
             {
-                if(val != MagicSchoolType.None)
+                if(val != MagicSchoolType.Unknown)
                 {
                     MagicTypeValue mTVal = new MagicTypeValue
                     {

@@ -130,13 +130,14 @@ namespace AmbrosiaCharacterSheets.Core.Services.DataStore
 
         public IEnumerable<CharacterSheet> GetCharacterSheetsSummary()
         {
-            // The summary rows carry only Name and ThumbnailPath. Id is left at its default, so
-            // these objects cannot be passed to GetCharacterSheet or DeleteCharacterSheet.
+            // The summary rows carry only Id, Name and ThumbnailPath; the Id is what
+            // GetCharacterSheet and DeleteCharacterSheet take.
             return _connection
                 .Table<CharacterSheet>()
                 .OrderBy(sheet => sheet.Name)
                 .Select(sheet => new CharacterSheet
                 {
+                    Id = sheet.Id,
                     Name = sheet.Name, 
                     ThumbnailPath = sheet.ThumbnailPath
                 });

@@ -1,5 +1,5 @@
 using AmbrosiaCharacterSheets.Core.Helpers;
-using AmbrosiaCharacterSheets.Core.Models.CharacterSheet;
+using AmbrosiaCharacterSheets.Core.Models;
 using AmbrosiaCharacterSheets.Core.Services.DataStore;
 using System;
 using System.Threading;

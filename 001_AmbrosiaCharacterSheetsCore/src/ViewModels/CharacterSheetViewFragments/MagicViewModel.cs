@@ -1,5 +1,5 @@
 using AmbrosiaCharacterSheets.Core.Models;
-using AmbrosiaCharacterSheets.Core.Models.Magic;
+using static AmbrosiaCharacterSheets.Core.Models.Magic;
 using AmbrosiaCharacterSheets.Core.Services.DataStore;
 using AmbrosiaCharacterSheets.Core.Services.Working;
 using AmbrosiaCharacterSheets.Core.ViewModels.MagicViewFragments;

@@ -1,5 +1,6 @@
 using AmbrosiaCharacterSheets.Core.Helpers;
-using AmbrosiaCharacterSheets.Core.Models.CharacterSheet;
+using AmbrosiaCharacterSheets.Core.Models;
+using static AmbrosiaCharacterSheets.Core.Models.CharacterSheet;
 using AmbrosiaCharacterSheets.Core.Services.Working;
 using MvvmCross.Core.ViewModels;
 using System.Linq;

@@ -1,6 +1,6 @@
 using AmbrosiaCharacterSheets.Core.Helpers;
 using AmbrosiaCharacterSheets.Core.Models;
-using AmbrosiaCharacterSheets.Core.Models.Magic;
+using static AmbrosiaCharacterSheets.Core.Models.Magic;
 using AmbrosiaCharacterSheets.Core.Services.Working;
 using MvvmCross.Core.ViewModels;
 using System.Collections.Generic;
