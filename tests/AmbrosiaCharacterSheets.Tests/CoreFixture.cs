@@ -6,9 +6,6 @@ using AmbrosiaCharacterSheets.Core.Services.DataStore;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 using MvvmCross.Platform;
-using MvvmCross.Platform.Platform;
-using MvvmCross.Plugins.Sqlite;
-using SQLite;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,21 +13,21 @@ using Xunit;
 namespace AmbrosiaCharacterSheets.Tests
 {
     /// <summary>
-    /// Plays the platform's part the way the plugins do: assets from the Droid project's Assets
-    /// folder, the database in a fresh folder, and a dispatcher that records what is asked of it.
+    /// The core as App.Initialize joins it, over the platform's ResourceLoader and Sqlite plugins
+    /// (the database in a fresh files folder) and a dispatcher that records what is asked of it.
     /// </summary>
-    public class CoreFixture : IMvxResourceLoader, IMvxSqliteConnectionFactory, IMvxViewDispatcher
+    public class CoreFixture : IMvxViewDispatcher
     {
         public readonly string Folder = Directory.CreateTempSubdirectory("ambrosia").FullName;
         public readonly List<MvxViewModelRequest> Shown = new List<MvxViewModelRequest>();
-        public readonly List<IMvxViewModel> Closed = new List<IMvxViewModel>();
         public IAmbrosiaDatabaseService Database;
 
         public static CoreFixture Start()
         {
             var fixture = new CoreFixture();
-            Mvx.RegisterSingleton<IMvxResourceLoader>(fixture);
-            Mvx.RegisterSingleton<IMvxSqliteConnectionFactory>(fixture);
+            Environment.SetEnvironmentVariable("ANDROID_FILES_DIR", fixture.Folder);
+            new MvvmCross.Plugins.ResourceLoader.PluginLoader().EnsureLoaded();
+            new MvvmCross.Plugins.Sqlite.PluginLoader().EnsureLoaded();
             Mvx.RegisterSingleton<IMvxViewDispatcher>(fixture);
             new App().Initialize();
             fixture.Database = Mvx.Resolve<IAmbrosiaDatabaseService>();
@@ -44,16 +41,6 @@ namespace AmbrosiaCharacterSheets.Tests
             return fixture;
         }
 
-        public string GetTextResource(string resourcePath)
-        {
-            return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", resourcePath));
-        }
-
-        public SQLiteConnection GetConnection(string databaseName, bool prefixPlatformPath = true)
-        {
-            return new SQLiteConnection(Path.Combine(Folder, databaseName));
-        }
-
         public bool ShowViewModel(MvxViewModelRequest request)
         {
             Shown.Add(request);
@@ -62,7 +49,6 @@ namespace AmbrosiaCharacterSheets.Tests
 
         public bool ChangePresentation(MvxPresentationHint hint)
         {
-            Closed.Add(((MvxClosePresentationHint)hint).ViewModelToClose);
             return true;
         }
     }

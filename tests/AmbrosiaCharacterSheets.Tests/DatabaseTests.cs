@@ -46,7 +46,7 @@ namespace AmbrosiaCharacterSheets.Tests
         public void Version11DatabaseGetsStacksOnTheListedNames()
         {
             var fixture = CoreFixture.Start();
-            var data = JsonConvert.DeserializeObject<AmbrosiaData>(fixture.GetTextResource("Resources/ambrosia_data.en.json"));
+            var data = JsonConvert.DeserializeObject<AmbrosiaData>(new MvvmCross.Plugins.ResourceLoader.MvxAndroidResourceLoader().GetTextResource("Resources/ambrosia_data.en.json"));
             data.Characteristics.ForEach(c => c.Stacks = false);
             fixture.Database.InsertData(data, new DatabaseVersion { Version = 1.1 });
 
