@@ -204,7 +204,7 @@ namespace AndroidHost
                 parts.Add((check.Checked ? "[x] " : "[ ] ") + check.Text);
             else if (view is TextView textView)
                 parts.Add("\"" + textView.Text + "\"");
-            else if (view is ImageView image)
+            else if (view is ImageView image && image.DrawableName != null)
                 parts.Add("image " + image.DrawableName);
             else if (view is MvxSpinner spinner)
             {

@@ -18,7 +18,8 @@ namespace AmbrosiaCharacterSheets.Tests
         /// <summary>
         /// The screens printed: the first one, then one after each action.
         /// </summary>
-        public string[] Run(string actions, string language = "en_US.UTF-8")
+        /// <param name="whileOpen">Runs after the actions are typed, before the app is closed.</param>
+        public string[] Run(string actions, string language = "en_US.UTF-8", Action whileOpen = null)
         {
             var configuration = Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/'));
             var root = configuration;
@@ -36,9 +37,12 @@ namespace AmbrosiaCharacterSheets.Tests
             start.Environment.Remove("LC_ALL");
             using (var process = Process.Start(start))
             {
+                var reading = process.StandardOutput.ReadToEndAsync();
                 process.StandardInput.Write(actions.Replace(";", "\n") + "\n");
+                process.StandardInput.Flush();
+                whileOpen?.Invoke();
                 process.StandardInput.Close();
-                var printed = process.StandardOutput.ReadToEnd();
+                var printed = reading.Result;
                 Assert.True(process.WaitForExit(120000), printed);
                 Assert.True(process.ExitCode == 0, printed);
                 return printed.Split("\n> ");
