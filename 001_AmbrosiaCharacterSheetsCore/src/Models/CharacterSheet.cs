@@ -364,6 +364,7 @@ namespace AmbrosiaCharacterSheets.Core.Models
 				_useCarryingCapacity = value;
 				RaisePropertyChanged(() => UseCarryingCapacity);
 				RaisePropertyChanged(() => CarryingCapacity);
+				RaisePropertyChanged(() => CurrentCapacityUsed);
 			}
 		}
 		public int ArrowCount 

@@ -60,12 +60,12 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels
         }
 
         /// <summary>
-        /// The item is added even when editing an existing entry, so it can appear twice in the
-        /// Equipment list before the sheet is saved.
+        /// A new item is added to the sheet's Equipment; an edited one is already there.
         /// </summary>
         private void AddEquipment()
         {
-            _workingCharacterSheetService.CurrentCharacterSheet.Equipment.Add(_equipment);
+            if (_isNewBinding)
+                _workingCharacterSheetService.CurrentCharacterSheet.Equipment.Add(_equipment);
             _ambrosiaDatabaseService.UpdateCharacterSheet(_workingCharacterSheetService.CurrentCharacterSheet);
             Close(this);
         }

@@ -99,13 +99,12 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels.CharacterSheetViewFragments
                 return new MvxCommand<ItemBinding>(
                     (itemBinding) =>
                     {
-                        // A new binding passes itemId 0 while an existing one passes
-                        // itemBindingId, so the opened screen gets a different parameter for each
-                        // case and must handle both.
+                        // A new binding passes no id, which Init reads as 0; an existing one
+                        // passes its binding's id.
                         if (itemBinding == null)
                             ShowViewModel<SetWeaponBindingViewModel>(new { itemId = 0 });
                         else
-                            ShowViewModel<SetWeaponBindingViewModel>(new { itemBindingId = itemBinding.Id });
+                            ShowViewModel<SetWeaponBindingViewModel>(new { id = itemBinding.Id });
                     }
                 );
             }
@@ -118,12 +117,12 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels.CharacterSheetViewFragments
                 return new MvxCommand<ItemBinding>(
                     (itemBinding) =>
                     {
-                        // Same split as for weapons: itemId 0 for a new armour binding,
-                        // itemBindingId for an existing one.
+                        // Same split as for weapons: no id for a new armour binding, the
+                        // binding's id for an existing one.
                         if (itemBinding == null)
                             ShowViewModel<SetArmorBindingViewModel>(new { itemId = 0 });
                         else
-                            ShowViewModel<SetArmorBindingViewModel>(new { itemBindingId = itemBinding.Id });
+                            ShowViewModel<SetArmorBindingViewModel>(new { id = itemBinding.Id });
                     }
                 );
             }
