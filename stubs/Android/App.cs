@@ -48,10 +48,9 @@ namespace Android.App
         }
     }
 
-    public class Activity : Context, IContextMenuOwner
+    public class Activity : Context
     {
         public View ContentView { get; private set; }
-        public bool IsFinishing { get; private set; }
 
         public virtual void SetContentView(int layoutResID)
         {
@@ -73,27 +72,14 @@ namespace Android.App
             ActivityStack.Finish(this);
         }
 
-        public void RegisterForContextMenu(View view)
-        {
-            view.ContextMenuOwner = this;
-        }
-
-        public virtual void OnCreateContextMenu(IContextMenu menu, View v, IContextMenuContextMenuInfo menuInfo)
-        {
-        }
-
-        public virtual bool OnContextItemSelected(IMenuItem item)
-        {
-            return false;
-        }
-
         /// <summary>
-        /// The activity first, then its fragments in turn, until one takes the item.
+        /// Offers the chosen context menu item to the activity's fragments in turn, until one
+        /// takes it.
         /// </summary>
         public bool DispatchContextItemSelected(IMenuItem item)
         {
-            return OnContextItemSelected(item) || (this is Android.Support.V4.App.FragmentActivity host
-                && host.SupportFragmentManager.Fragments.ToList().Any(f => f.OnContextItemSelected(item)));
+            return this is Android.Support.V4.App.FragmentActivity host
+                && host.SupportFragmentManager.Fragments.ToList().Any(f => f.OnContextItemSelected(item));
         }
 
         protected virtual void OnCreate(Bundle savedInstanceState)
@@ -111,7 +97,6 @@ namespace Android.App
 
         public virtual void PerformDestroy()
         {
-            IsFinishing = true;
             OnDestroy();
         }
     }
@@ -183,8 +168,6 @@ namespace Android.Support.V4.App
     public class Fragment : IContextMenuOwner
     {
         public FragmentActivity Activity { get; private set; }
-        public Android.Views.View View { get; private set; }
-        public Context Context => Activity;
 
         public virtual Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -205,18 +188,9 @@ namespace Android.Support.V4.App
             return false;
         }
 
-        public string GetString(int resId)
-        {
-            return Activity.GetString(resId);
-        }
-
         public string GetText(int resId)
         {
             return Activity.GetString(resId);
-        }
-
-        public virtual void OnDestroy()
-        {
         }
 
         /// <summary>
@@ -226,14 +200,13 @@ namespace Android.Support.V4.App
         {
             Activity = manager.Activity;
             manager.Fragments.Add(this);
-            View = OnCreateView(Activity.LayoutInflater, container, null);
-            if (View != null)
-                container.AddView(View);
+            var view = OnCreateView(Activity.LayoutInflater, container, null);
+            if (view != null)
+                container.AddView(view);
         }
 
         public virtual void PerformDestroy()
         {
-            OnDestroy();
         }
     }
 

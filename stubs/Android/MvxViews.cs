@@ -169,7 +169,6 @@ namespace MvvmCross.Binding.Droid.Views
         }
 
         public ICommand ItemClick { get; set; }
-        public ICommand ItemLongClick { get; set; }
 
         /// <summary>
         /// A tap on row position runs ItemClick with the row's item.

@@ -56,14 +56,6 @@ namespace Android.Views
             Visibility = visibility == "gone" ? ViewStates.Gone : visibility == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
         }
 
-        public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs)
-        {
-        }
-
-        public View(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs)
-        {
-        }
-
         protected View(IntPtr javaReference, JniHandleOwnership transfer)
         {
         }
@@ -220,10 +212,6 @@ namespace Android.Views
         }
 
         public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-
-        public ViewGroup(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs)
         {
         }
 

@@ -31,14 +31,6 @@ namespace Android.Widget
             _text = ResourceTable.Text(attrs?.GetAttributeValue(null, "text"));
         }
 
-        public TextView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs)
-        {
-        }
-
-        public TextView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context, attrs)
-        {
-        }
-
         protected TextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
@@ -119,7 +111,7 @@ namespace Android.Widget
                 if (_checked == value)
                     return;
                 _checked = value;
-                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+                CheckedChange?.Invoke(this, new CheckedChangeEventArgs());
             }
         }
 
@@ -136,12 +128,6 @@ namespace Android.Widget
 
         public class CheckedChangeEventArgs : EventArgs
         {
-            public CheckedChangeEventArgs(bool isChecked)
-            {
-                IsChecked = isChecked;
-            }
-
-            public bool IsChecked { get; }
         }
     }
 
@@ -209,11 +195,6 @@ namespace Android.Widget
         {
             get { return ResourceTable.Name("Drawable", _resourceId); }
             set { _resourceId = string.IsNullOrEmpty(value) ? 0 : ResourceTable.Id("Drawable", value); }
-        }
-
-        public void SetImageResource(int resId)
-        {
-            _resourceId = resId;
         }
     }
 
@@ -298,16 +279,12 @@ namespace Android.Widget
 
         public class AdapterContextMenuInfo : IContextMenuContextMenuInfo
         {
-            public AdapterContextMenuInfo(View targetView, int position, long id)
+            public AdapterContextMenuInfo(int position)
             {
-                TargetView = targetView;
                 Position = position;
-                Id = id;
             }
 
-            public View TargetView { get; }
             public int Position { get; }
-            public long Id { get; }
         }
     }
 

@@ -102,9 +102,8 @@ namespace AndroidHost
                         Console.WriteLine("nothing happens");
                         return;
                     }
-                    var row = int.Parse(words[2]);
                     _menu = new ContextMenu();
-                    held.ContextMenuOwner.OnCreateContextMenu(_menu, held, new AdapterView.AdapterContextMenuInfo(row < held.ChildCount ? held.GetChildAt(row) : null, row, row));
+                    held.ContextMenuOwner.OnCreateContextMenu(_menu, held, new AdapterView.AdapterContextMenuInfo(int.Parse(words[2])));
                     for (int i = 0; i < _menu.Items.Count; i++)
                         Console.WriteLine("menu " + (i + 1) + ": " + _menu.Items[i].TitleFormatted);
                     break;

@@ -149,7 +149,11 @@ namespace MvvmCross.Core.ViewModels
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add { }
+            remove { }
+        }
 
         public bool CanExecute(object parameter = null)
         {
@@ -165,11 +169,6 @@ namespace MvvmCross.Core.ViewModels
         public void Execute()
         {
             Execute(null);
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 
@@ -187,7 +186,11 @@ namespace MvvmCross.Core.ViewModels
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add { }
+            remove { }
+        }
 
         public bool CanExecute(object parameter)
         {
@@ -198,11 +201,6 @@ namespace MvvmCross.Core.ViewModels
         {
             if (CanExecute(parameter))
                 _execute(Typed(parameter));
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private static T Typed(object parameter)
