@@ -209,8 +209,6 @@ namespace MvvmCross.Binding.Droid.Views
 
     public class MvxSpinner : Spinner
     {
-        private object _selectedItem;
-
         public MvxSpinner(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             Adapter = new MvxAdapter(context) { ItemTemplateId = MvxRows.TemplateId(attrs) };
@@ -227,18 +225,14 @@ namespace MvvmCross.Binding.Droid.Views
             set { Adapter.ItemsSource = value; }
         }
 
-        public object SelectedItem
-        {
-            get { return _selectedItem; }
-            set { _selectedItem = value; }
-        }
+        public object SelectedItem { get; set; }
 
         /// <summary>
         /// The user picks the item at position.
         /// </summary>
         public void PerformItemSelect(int position)
         {
-            _selectedItem = Adapter.GetRawItem(position);
+            SelectedItem = Adapter.GetRawItem(position);
             ItemSelected?.Invoke(this, EventArgs.Empty);
         }
     }
