@@ -43,7 +43,8 @@ namespace AmbrosiaCharacterSheets.Tests
         {
             var screens = Run("tab 3;tap AddArmorButton;item ArmorSpinner 3;tap AddArmorBindingButton;tap AddWeaponButton;tap WeaponSteel;item WeaponSpinner 2;" +
                 "item WeaponSpinner 5;item WeaponSpinner 3;tap AddWeaponBindingButton;tap AddWeaponButton;item WeaponSpinner 0;tap WeaponEquipped;" +
-                "tap AddWeaponBindingButton;item Items 1;tap GoBackButton;item Items 0");
+                "tap AddWeaponBindingButton;item Items 1;tap GoBackButton;item Items 0;tap GoBackButton;tab 1;tap AddSecondaryStatBinding1;item CharacteristicSpinner 1;" +
+                "tap AddCharacteristicButton;tab 3;item Items 1;tap WeaponTwoHanded");
 
             Assert.Contains("AddWeaponBindingButton Button \"Save\" (disabled)", screens[5]);
             Assert.Contains("WeaponUseSpinner MvxSpinner selected: none (disabled)", screens[5]);
@@ -53,7 +54,7 @@ namespace AmbrosiaCharacterSheets.Tests
             Assert.Contains("WeaponUseSpinner MvxSpinner selected: Stabbing", screens[8]);
             Assert.Contains("WeaponSteel CheckBox [ ]", screens[8]);
             Assert.Contains("AddWeaponBindingButton Button \"Save\"\n", screens[9]);
-            Assert.Contains("Items MvxListView\n    0: Short sword | 1D-1 | 1D+1", screens[10]);
+            Assert.Contains("Items NonScrollableMvxListView\n    0: Short sword | 1D-1 | 1D+1", screens[10]);
             Assert.Contains("WeaponEquipped CheckBox [ ]", screens[11]);
             Assert.Contains("WeaponTwoHanded CheckBox [x]", screens[12]);
             Assert.Contains("1: Greatsword | 1D-3 | 1D+3", screens[14]);
@@ -61,6 +62,8 @@ namespace AmbrosiaCharacterSheets.Tests
             Assert.Contains("WeaponUseSpinner MvxSpinner selected: Slashing", screens[15]);
             Assert.Contains("WeaponEquipped CheckBox [x]", screens[15]);
             Assert.Contains("WeaponEquipped CheckBox [ ]", screens[17]);
+            Assert.Contains("WeaponDamage TextView \"1D+4\"", screens[24]);
+            Assert.Contains("WeaponDamage TextView \"1D+3\"", screens[25]);
             Assert.False(_device.Database().Table<ItemBinding>().Single(i => i.Type == ItemBinding.ItemType.Armor).Equipped);
         }
 
@@ -75,7 +78,7 @@ namespace AmbrosiaCharacterSheets.Tests
             Assert.Contains("AddArmorBindingButton Button \"Save\" (disabled)", screens[2]);
             Assert.Contains("ArmorDamageReduction TextView \"+2\"", screens[3]);
             Assert.Contains("ArmorDamageReduction TextView \"+3\"", screens[4]);
-            Assert.Contains("DefenseAbilities MvxListView\n    0: Chain mail | +3", screens[5]);
+            Assert.Contains("DefenseAbilities NonScrollableMvxListView\n    0: Chain mail | +3", screens[5]);
             Assert.Contains("PhysicalDamageReductionTotal TextView \"3\"", screens[5]);
             Assert.Contains("PhysicalDamageReductionTotal TextView \"4\"", screens[8]);
             Assert.Contains("PhysicalDamageReductionTotal TextView \"4\"", screens[11]);
@@ -135,10 +138,10 @@ namespace AmbrosiaCharacterSheets.Tests
             Assert.Contains("CarryingCapacity TextView \"13\"", screens[9]);
             Assert.Contains("ArrowCount EditText \"4\"", screens[11]);
             Assert.Contains("AddEquipmentButton Button \"Save\" (disabled)", screens[12]);
-            Assert.Contains("EquipmentList MvxListView\n    0: Rope\n  AddEquipmentButton", screens[14]);
-            Assert.Contains("EquipmentList MvxListView\n    0: Rope | Ten yards\n  AddEquipmentButton", screens[17]);
+            Assert.Contains("EquipmentList NonScrollableMvxListView\n    0: Rope\n  AddEquipmentButton", screens[14]);
+            Assert.Contains("EquipmentList NonScrollableMvxListView\n    0: Rope | Ten yards\n  AddEquipmentButton", screens[17]);
             Assert.Contains("menu 1: Delete Rope", screens[18]);
-            Assert.Contains("EquipmentList MvxListView\n  AddEquipmentButton", screens[19]);
+            Assert.Contains("EquipmentList NonScrollableMvxListView\n  AddEquipmentButton", screens[19]);
             var sheet = _device.Database().Table<CharacterSheet>().Single();
             Assert.Equal(new object[] { 4, 3, false, 0 }, new object[] { sheet.ArrowCount, sheet.CarryingCapacityOffset, sheet.UseCarryingCapacity, _device.Count("CustomItem") });
         }

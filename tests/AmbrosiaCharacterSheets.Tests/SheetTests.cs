@@ -82,7 +82,8 @@ namespace AmbrosiaCharacterSheets.Tests
         public void FlawsComeFirstAndAFlawBelowZeroMarksTheGroupsFirstTrauma()
         {
             var screens = _device.Run(OpenNewSheet + "item DescentSpinner 2;tab 1;tap SocialGroupButton;tap AddFlawTraumaButton;item CharacteristicSpinner 1;" +
-                "tap AddCharacteristicButton;tap AddFlawTraumaButton;tap GoBackButton;tab 2;tap Button_SocialInjuries");
+                "tap AddCharacteristicButton;tap AddFlawTraumaButton;item CharacteristicSpinner 2;tap AddCharacteristicButton;hold ListAbilityScoreBindings 1;menu 1;" +
+                "tab 2;tap Button_SocialInjuries");
 
             Assert.Contains("AddSecondaryStatBinding1 ImageButton (disabled)", screens[8]);
             Assert.Contains("1: Code of conduct", screens[9]);
@@ -90,8 +91,11 @@ namespace AmbrosiaCharacterSheets.Tests
             Assert.Contains("SelectedGroupTotal TextView \"-1\"", screens[11]);
             Assert.Contains("ListAbilityScoreBindings MvxListView\n    0: Code of conduct", screens[11]);
             Assert.Contains("Trauma: social", screens[12]);
-            Assert.Contains("0: Light trauma | [x] | [ ]", screens[15]);
-            Assert.Contains("TotalPenalties TextView \"1\"", screens[15]);
+            Assert.Contains("menu 1: Delete Dark secret", screens[15]);
+            Assert.Contains("ListAbilityScoreBindings MvxListView\n    0: Code of conduct", screens[16]);
+            Assert.DoesNotContain("Dark secret", screens[16]);
+            Assert.Contains("0: Light trauma | [x] | [ ]", screens[18]);
+            Assert.Contains("TotalPenalties TextView \"1\"", screens[18]);
         }
 
         [Fact]

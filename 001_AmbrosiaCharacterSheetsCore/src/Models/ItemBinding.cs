@@ -134,6 +134,7 @@ namespace AmbrosiaCharacterSheets.Core.Models
                 _twoHandedUse = value;
                 RaisePropertyChanged(() => TwoHandedUse);
                 RaisePropertyChanged(() => ItemAttack);
+                RaisePropertyChanged(() => ItemDamage);
             }
         }
 
@@ -146,6 +147,7 @@ namespace AmbrosiaCharacterSheets.Core.Models
                 _weaponUse = value;
                 RaisePropertyChanged(() => WeaponUse);
                 RaisePropertyChanged(() => ItemAttack);
+                RaisePropertyChanged(() => ItemDamage);
             }
         }
 

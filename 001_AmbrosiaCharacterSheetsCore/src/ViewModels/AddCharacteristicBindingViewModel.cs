@@ -185,6 +185,7 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels
                 }
             }
 
+            _ambrosiaDatabaseService.UpdateCharacterSheet(_workingCharacterSheetService.CurrentCharacterSheet);
             Close(this);
         }
 
