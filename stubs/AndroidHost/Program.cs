@@ -79,7 +79,10 @@ namespace AndroidHost
                         view.PerformClick();
                     break;
                 case "type":
-                    if (Find(words[1]) is EditText edit)
+                    var edit = Find(words[1]) as EditText;
+                    if (edit != null && !edit.Enabled)
+                        Console.WriteLine("refused: " + words[1] + " is disabled");
+                    else if (edit != null)
                     {
                         edit.RequestFocus();
                         edit.Text = string.Join(" ", line.Trim().Split(' ').Skip(2));
