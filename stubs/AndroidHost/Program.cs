@@ -70,19 +70,10 @@ namespace AndroidHost
             switch (words[0])
             {
                 case "tap":
-                    var view = Find(words[1]);
-                    if (view == null)
-                        return;
-                    if (!view.Enabled)
-                        Console.WriteLine("refused: " + words[1] + " is disabled");
-                    else
-                        view.PerformClick();
+                    FindEnabled(words[1])?.PerformClick();
                     break;
                 case "type":
-                    var edit = Find(words[1]) as EditText;
-                    if (edit != null && !edit.Enabled)
-                        Console.WriteLine("refused: " + words[1] + " is disabled");
-                    else if (edit != null)
+                    if (FindEnabled(words[1]) is EditText edit)
                     {
                         edit.RequestFocus();
                         edit.Text = string.Join(" ", line.Trim().Split(' ').Skip(2));
@@ -90,10 +81,8 @@ namespace AndroidHost
                     break;
                 case "item":
                     var position = int.Parse(words[2]);
-                    var list = Find(words[1]);
-                    if (list != null && !list.Enabled)
-                        Console.WriteLine("refused: " + words[1] + " is disabled");
-                    else if (list is MvxListView listView)
+                    var list = FindEnabled(words[1]);
+                    if (list is MvxListView listView)
                         listView.PerformItemClick(position);
                     else if (list is MvxSpinner spinner)
                         spinner.PerformItemSelect(position);
@@ -143,6 +132,20 @@ namespace AndroidHost
             var view = Shown(ActivityStack.Top.ContentView).Where(v => v.Id != 0 && ResourceTable.Name("Id", v.Id) == parts[0]).ElementAtOrDefault(index);
             if (view == null)
                 Console.WriteLine("no view " + name + " on this screen");
+            return view;
+        }
+
+        /// <summary>
+        /// The shown view with that id when it takes a user's action; a disabled one refuses.
+        /// </summary>
+        private static View FindEnabled(string name)
+        {
+            var view = Find(name);
+            if (view != null && !view.Enabled)
+            {
+                Console.WriteLine("refused: " + name + " is disabled");
+                return null;
+            }
             return view;
         }
 
