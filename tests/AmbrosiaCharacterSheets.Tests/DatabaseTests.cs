@@ -124,5 +124,20 @@ namespace AmbrosiaCharacterSheets.Tests
             Assert.Equal(typeof(CharacterSheetViewModel), request.ViewModelType);
             Assert.Equal(added.Id.ToString(), request.ParameterValues["characterSheetId"]);
         }
+
+        [Fact]
+        public void OpeningAnotherSheetFirstSavesTheEditsOfTheOneLeft()
+        {
+            var fixture = CoreFixture.Installed();
+            var left = fixture.Database.AddCharacterSheet(new CharacterSheet { Name = "Wren" });
+            var opened = fixture.Database.AddCharacterSheet(new CharacterSheet { Name = "Ash" });
+            var first = (CharacterSheetViewModel)MvvmCross.Platform.Mvx.IocConstruct(typeof(CharacterSheetViewModel));
+            first.Init(left.Id);
+            first.FragmentNotes.Notes = "Owes the miller";
+
+            ((CharacterSheetViewModel)MvvmCross.Platform.Mvx.IocConstruct(typeof(CharacterSheetViewModel))).Init(opened.Id);
+
+            Assert.Equal("Owes the miller", fixture.Database.GetCharacterSheet(left.Id).Notes);
+        }
     }
 }

@@ -62,8 +62,11 @@ namespace AmbrosiaCharacterSheets.Core.Services.Working
             if (id > 0)
             {
                 // The saver is cancelled before swapping sheets so it does not write while the new
-                // one is loaded.
+                // one is loaded. Edits still pending belong to the sheet being left, so they are
+                // saved before it is replaced.
                 StopSavingData();
+                if (CurrentCharacterSheet != null && SaveRequest.NumberOfRequests > 0)
+                    _ambrosiaDatabaseService.UpdateCharacterSheet(CurrentCharacterSheet);
                 CurrentCharacterSheet = _ambrosiaDatabaseService.GetCharacterSheet(id);
                 StartSavingData();
             }
@@ -124,18 +127,20 @@ namespace AmbrosiaCharacterSheets.Core.Services.Working
             while (!saveCancelled)
             {
                 Task.Delay(5000).Wait();
-                // Saves only when something asked for a save, then clears the counter even if the
-                // update threw, dropping those requests.
-                if (SaveRequest.NumberOfRequests > 0)
+                // Saves only when something asked for a save. Only the requests seen before a
+                // successful update are cleared, so a failed update is tried again and an edit made
+                // during the update keeps its request.
+                int requests = SaveRequest.NumberOfRequests;
+                if (requests > 0)
                 {
                     try
                     {
                         _ambrosiaDatabaseService.UpdateCharacterSheet(CurrentCharacterSheet);
+                        Interlocked.Add(ref SaveRequest.NumberOfRequests, -requests);
                     }
                     catch
                     {
                     }
-                    SaveRequest.NumberOfRequests = 0;
                 }
                 lock (_saveCancelLock)
                 {
