@@ -46,11 +46,12 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels.CharacterSheetViewFragments
             }
             set
             {
-                // Clearing a flag moves the selection on to the next group rather than leaving
-                // none selected, so exactly one flag is always true.
+                // Clearing the selected group's flag moves the selection on to the next group rather
+                // than leaving none selected, so exactly one flag is always true. Clearing another
+                // flag leaves the selection as it is.
                 if (value)
                     _selectedAbilityGroup = 0;
-                else
+                else if (_selectedAbilityGroup == 0)
                     _selectedAbilityGroup = 1;
 
                 // All three flags change together with the group, so each must be raised for every
@@ -72,7 +73,7 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels.CharacterSheetViewFragments
             {
                 if (value)
                     _selectedAbilityGroup = 1;
-                else
+                else if (_selectedAbilityGroup == 1)
                     _selectedAbilityGroup = 2;
 
                 RaisePropertyChanged("SelectedAbilityScoreGroup");
@@ -92,7 +93,7 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels.CharacterSheetViewFragments
             {
                 if (value)
                     _selectedAbilityGroup = 2;
-                else
+                else if (_selectedAbilityGroup == 2)
                     _selectedAbilityGroup = 0;
 
                 RaisePropertyChanged("SelectedAbilityScoreGroup");

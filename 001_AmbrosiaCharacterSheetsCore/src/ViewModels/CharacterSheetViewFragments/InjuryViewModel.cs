@@ -33,10 +33,11 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels.CharacterSheetViewFragments
             }
             set
             {
-                // Clearing a flag selects the next group in turn, so one group is always selected.
+                // Clearing the selected group's flag selects the next group in turn, so one group is
+                // always selected; clearing another flag changes nothing.
                 if (value)
                     _selectedAbilityGroup = 0;
-                else
+                else if (_selectedAbilityGroup == 0)
                     _selectedAbilityGroup = 1;
 
                 // Every flag and the group are raised because one change moves all of them.
@@ -57,7 +58,7 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels.CharacterSheetViewFragments
             {
                 if (value)
                     _selectedAbilityGroup = 1;
-                else
+                else if (_selectedAbilityGroup == 1)
                     _selectedAbilityGroup = 2;
 
                 RaisePropertyChanged("SelectedAbilityScoreGroup");
@@ -77,7 +78,7 @@ namespace AmbrosiaCharacterSheets.Core.ViewModels.CharacterSheetViewFragments
             {
                 if (value)
                     _selectedAbilityGroup = 2;
-                else
+                else if (_selectedAbilityGroup == 2)
                     _selectedAbilityGroup = 0;
 
                 RaisePropertyChanged("SelectedAbilityScoreGroup");
