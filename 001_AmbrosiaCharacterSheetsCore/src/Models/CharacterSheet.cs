@@ -978,8 +978,7 @@ namespace AmbrosiaCharacterSheets.Core.Models
 			this.FlawsAndTraumas.CollectionChanged += (a, b) => {
 				RaisePropertyChanged(() => FlawsPicked);
 				RaisePropertyChanged(() => CanIncreaseLevel);
-				// Raised by name as a string, so renaming a property will not update it.
-				RaisePropertyChanged("MagicBonus");
+				RaisePropertyChanged(() => MagicSkillBonus);
 				if (AbilityScoreGroups != null)
 				{
 					foreach(var group in AbilityScoreGroups)
