@@ -103,12 +103,11 @@ namespace AmbrosiaCharacterSheets.Core.Models
         }
 
         /// <summary>
-        /// Equal descents can give different hash codes, so hashed lookups keyed by descent may
-        /// miss a match.
+        /// Hashes the id, so equal descents give the same hash code.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id.GetHashCode();
         }
     }
 }

@@ -54,12 +54,11 @@ namespace AmbrosiaCharacterSheets.Core.Models
         }
 
         /// <summary>
-        /// Hashing uses the base object hash and not Id, so items that are Equal can still land in
-        /// different hash buckets.
+        /// Hashes the id, so equal items give the same hash code.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id.GetHashCode();
         }
 
         #region Private Fields
