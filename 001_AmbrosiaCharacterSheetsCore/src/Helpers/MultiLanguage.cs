@@ -55,10 +55,10 @@ namespace AmbrosiaCharacterSheets.Core.Helpers
             // defaults to English
             string defaultfile = "Resources/defaultstrings.en.json";
             var culture = CultureInfo.CurrentCulture.TwoLetterISOLanguageName.ToLower();
-            // Dutch text is used for "nl" and "be"; every other language gets English.
+            // Dutch text is used for "nl"; every other language gets English.
             switch (culture)
             {
-                case "nl": case "be":
+                case "nl":
                     defaultfile = "Resources/defaultstrings.nl.json";
                     break;
             }

@@ -53,13 +53,12 @@ namespace AmbrosiaCharacterSheets.Core.Services.DataStore
                     // Load the ambrosia database
                     string databaseResourceFile = "Resources/ambrosia_data.en.json";
                     CultureInfo currentCulture = CultureInfo.CurrentCulture;
-                    // "be" is also mapped to the Dutch resource. Any other language code keeps the
+                    // "nl" is mapped to the Dutch resource. Any other language code keeps the
                     // English default.
                     string language = currentCulture.TwoLetterISOLanguageName.ToLower();
                     switch (language)
                     {
                         case "nl":
-                        case "be":
                             databaseResourceFile = "Resources/ambrosia_data.nl.json";
                             break;
                     }
