@@ -15,7 +15,7 @@ namespace AmbrosiaCharacterSheets.Droid.Controls
         public ICommand ItemClick { get; set; }
 
         public MvxClickableLinearLayout(Context context, IAttributeSet attrs)
-            : base(context, attrs)
+            : base(context, attrs, new MvxClickableLinearLayoutAdapter(context))
         {
             // The click callback is connected only when the adapter is the clickable adapter; any
             // other adapter leaves taps unreported.
